@@ -230,9 +230,8 @@ namespace Netcad.Modules
 
             this.DockWindow.MainControl = this.baseContainer;
             this.DockWindow.RenewForm();
-            // The panel key passed here differs from DOCK_NAME; it must match the name the dock
-            // manager uses for this panel, or the panel will not be activated.
-            NetcadApplication.Current.Netcad.DockManager.ActivateDockPanel(TNCDockingType.ntkDockRight, "NCGisAra");
+            // The dock manager names this panel by its caption, DOCK_NAME.
+            NetcadApplication.Current.Netcad.DockManager.ActivateDockPanel(TNCDockingType.ntkDockRight, DockForm.DOCK_NAME);
         }
 
         internal static int GetHINSTANCE(Type pType)

@@ -32,9 +32,8 @@ namespace Netcad.Modules.Commands
         {
             string cemd = string.Empty;
 
-            // Unlike the numeric command, this prefix match is case-sensitive, so "gisara find x"
-            // yields an empty argument and fails.
-            if (e.CommandText.Trim().StartsWith(this.Name))
+            // The match ignores case, as the numeric command's does, so "gisara find x" also runs.
+            if (e.CommandText.Trim().StartsWith(this.Name, StringComparison.OrdinalIgnoreCase))
             {
                 cemd = e.CommandText.Trim().Substring(this.Name.Length, e.CommandText.Trim().Length - this.Name.Length);
                 cemd=cemd.Trim();
