@@ -118,9 +118,8 @@ namespace GisAra.Data
         /// </summary>
         public static void Execute(GisAraCommand command, BDataRow row)
         {
-            object value = null;
             string text = Regex.Replace(command.Text, @"\{(\w+)\}",
-                match => row.TryGetValue(match.Groups[1].Value, out value) ? System.Convert.ToString(value, CultureInfo.InvariantCulture) : match.Value);
+                match => row.TryGetValue(match.Groups[1].Value, out object value) ? System.Convert.ToString(value, CultureInfo.InvariantCulture) : match.Value);
             NetcadApplication.Current.Netcad.RunCommand(text);
         }
     }
