@@ -236,8 +236,7 @@ namespace Netcad.Modules
 
         internal static int GetHINSTANCE(Type pType)
         {
-            int num = Marshal.GetHINSTANCE(pType.Module).ToInt32();
-            return num;
+            return Marshal.GetHINSTANCE(pType.Module).ToInt32();
         }
     }
 }
